@@ -1,0 +1,8 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public enum DealTicketPriority
+    {
+        Low,
+        High
+    }
+}

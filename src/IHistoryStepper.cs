@@ -1,0 +1,9 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public interface IHistoryStepper
+    {
+        int ProgressPercent { get; }
+
+        bool MoveNext();
+    }
+}

@@ -1,0 +1,5 @@
+using System.Data.SQLite;
+
+namespace TradingPlatform.BusinessLayer.Modules.Utilities.SQLite;
+
+public delegate void MigrationAction(SQLiteConnection connection, SQLiteTransaction transaction);

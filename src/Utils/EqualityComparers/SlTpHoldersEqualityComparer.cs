@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+
+namespace TradingPlatform.BusinessLayer.Utils.EqualityComparers
+{
+    public class SlTpHoldersEqualityComparer : IEqualityComparer<IList<SlTpHolder>>
+    {
+        public bool Equals(IList<SlTpHolder> x, IList<SlTpHolder> y)
+        {
+            if (ReferenceEquals(x, y)) return true;
+            if (x == null) return false;
+            if (y == null) return false;
+            if (x.GetType() != y.GetType()) return false;
+
+            if (x.Count != y.Count)
+                return false;
+            for (var index = 0; index < x.Count; index++)
+            {
+                var itemA = x[index];
+                var itemB = y[index];
+                if (!itemA.Equals(itemB))
+                    return false;
+            }
+
+            return true;
+        }
+
+        public int GetHashCode(IList<SlTpHolder> list)
+        {
+            var hashCode = list.Count.GetHashCode();
+
+            foreach (var item in list)
+                hashCode = (hashCode * 397) ^ item.GetHashCode();
+
+            return hashCode;
+        }
+    }
+}
