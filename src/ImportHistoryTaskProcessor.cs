@@ -74,7 +74,9 @@ namespace TradingPlatform.BusinessLayer
 
             Task.Factory.StartNew(() =>
             {
-                while (_historyStepper.MoveNext())
+                // The token is checked before moving, so a paused run leaves the next step to the
+                // run that resumes it.
+                while (!cancellationToken.IsCancellationRequested && _historyStepper.MoveNext())
                 {
                     try
                     {
@@ -107,8 +109,9 @@ namespace TradingPlatform.BusinessLayer
                     }
                 }
 
-                // Reached only when the stepper is exhausted without a cancel or a failure.
-                _importHistoryTask.Complete();
+                // Completes only when the stepper is exhausted without a cancel or a failure.
+                if (!cancellationToken.IsCancellationRequested)
+                    _importHistoryTask.Complete();
             }, cancellationToken);
         }
     }

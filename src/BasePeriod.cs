@@ -1,0 +1,13 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public enum BasePeriod
+    {
+        Second,
+        Minute,
+        Hour,
+        Day,
+        Week,
+        Month,
+        Year
+    }
+}

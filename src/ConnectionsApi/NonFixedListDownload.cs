@@ -1,0 +1,7 @@
+namespace TradingPlatform.ConnectionsApi
+{
+    public enum NonFixedListDownload
+    {
+        IgnoreDownload
+    }
+}

@@ -1,0 +1,9 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public enum DealTicketType
+    {
+        Info,
+        Warning,
+        Refuse
+    }
+}

@@ -1,0 +1,7 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public class GetSymbolRequestParameters
+    {
+        public string SymbolId { get; set; }
+    }
+}

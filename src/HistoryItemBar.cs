@@ -1,0 +1,4 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public record HistoryItemBar(DateTime Time, double Open, double High, double Low, double Close, double Volume) : IHistoryItem;
+}

@@ -1,0 +1,11 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public enum HistoryTaskStateEnum
+    {
+        Created,
+        Active,
+        Paused,
+        Stopped,
+        Completed
+    }
+}

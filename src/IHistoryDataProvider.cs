@@ -1,0 +1,9 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public interface IHistoryDataProvider
+    {
+        HistoryHolder GetHistory(HistoryRequestParameters historyRequestParameters, IHistoryStepper historyStepper);
+
+        IHistoryStepper GetStepper(HistoryRequestParameters historyRequestParameters);
+    }
+}

@@ -1,0 +1,7 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public interface IHistoryDataReceiver
+    {
+        void SaveHistory(HistoryHolder historyHolder);
+    }
+}

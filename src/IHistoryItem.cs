@@ -1,0 +1,7 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public interface IHistoryItem
+    {
+        DateTime Time { get; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public enum OrderStatus
+    {
+        Unknown,
+        Opened,
+        PartiallyFilled,
+        Filled,
+        Cancelled,
+        Refused,
+        Inactive
+    }
+}

@@ -1,0 +1,9 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public enum OrderTypeBehavior
+    {
+        Market,
+        Limit,
+        Stop
+    }
+}

@@ -1,0 +1,11 @@
+namespace TradingPlatform.BusinessLayer
+{
+    public enum TimeInForce
+    {
+        Day,
+        GTC,
+        IOC,
+        FOK,
+        GTD
+    }
+}
