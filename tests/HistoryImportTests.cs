@@ -52,48 +52,44 @@ namespace TradingPlatform.BusinessLayer.Tests
             Assert.Equal(1f, task.ProcessedPercent);
         }
 
-        [Fact]
-        public void PausedImportGoesOnFromTheNextStep()
+        /// <summary>
+        /// Interrupts the import when it saves its first step, starts it again and gives the start of each step saved.
+        /// </summary>
+        private static (IEnumerable<DateTime>, ImportHistoryTask) InterruptAndStartAgain(Action<ImportHistoryTask> interrupt, HistoryTaskStateEnum interrupted)
         {
             var (task, receiver, processor) = Import();
             receiver.OnSave = () =>
             {
                 receiver.OnSave = null;
-                task.Pause();
+                interrupt(task);
             };
             using (processor)
             {
                 task.Start();
-                WaitFor(() => task.State == HistoryTaskStateEnum.Paused && task.ProcessedPercent > 0);
+                WaitFor(() => task.State == interrupted && task.ProcessedPercent > 0);
                 Assert.Single(receiver.Holders);
 
                 task.Start();
                 WaitFor(() => task.State == HistoryTaskStateEnum.Completed);
             }
+            return (receiver.Holders.Select(h => h.HistoryRequestParameters.FromTime), task);
+        }
 
-            Assert.Equal(new[] { Day1, Day1.AddDays(1) }, receiver.Holders.Select(h => h.HistoryRequestParameters.FromTime));
+        [Fact]
+        public void PausedImportGoesOnFromTheNextStep()
+        {
+            var (steps, task) = InterruptAndStartAgain(t => t.Pause(), HistoryTaskStateEnum.Paused);
+
+            Assert.Equal(new[] { Day1, Day1.AddDays(1) }, steps);
             Assert.Equal(48, task.ProcessedItemsCount);
         }
 
         [Fact]
         public void StoppedImportStartsAgainFromTheRequestedRange()
         {
-            var (task, receiver, processor) = Import();
-            receiver.OnSave = () =>
-            {
-                receiver.OnSave = null;
-                task.Stop();
-            };
-            using (processor)
-            {
-                task.Start();
-                WaitFor(() => task.State == HistoryTaskStateEnum.Stopped && task.ProcessedPercent > 0);
+            var (steps, _) = InterruptAndStartAgain(t => t.Stop(), HistoryTaskStateEnum.Stopped);
 
-                task.Start();
-                WaitFor(() => task.State == HistoryTaskStateEnum.Completed);
-            }
-
-            Assert.Equal(new[] { Day1, Day1, Day1.AddDays(1) }, receiver.Holders.Select(h => h.HistoryRequestParameters.FromTime));
+            Assert.Equal(new[] { Day1, Day1, Day1.AddDays(1) }, steps);
         }
 
         [Fact]
