@@ -21,7 +21,7 @@ namespace TradingPlatform.BusinessLayer.Tests
             return result;
         }
 
-        private void Execute(SQLiteConnection connection, SQLiteTransaction transaction, SQLiteCommand command)
+        private static void Execute(SQLiteTransaction transaction, SQLiteCommand command)
         {
             using (command)
                 command.WithTransaction(transaction).ExecuteNonQuery();
@@ -32,7 +32,7 @@ namespace TradingPlatform.BusinessLayer.Tests
         {
             var errors = Helpers.CaptureErrors(() => _storage.ExecuteTransaction((connection, transaction) =>
             {
-                Execute(connection, transaction, connection.CreateCommand("INSERT INTO bars (symbol_id, time) VALUES ('s', 1)"));
+                Execute(transaction, connection.CreateCommand("INSERT INTO bars (symbol_id, time) VALUES ('s', 1)"));
                 throw new InvalidOperationException("failed step");
             }));
 
@@ -41,7 +41,7 @@ namespace TradingPlatform.BusinessLayer.Tests
 
             Assert.Throws<SQLiteStorageException>(() => _storage.ExecuteTransaction((connection, transaction) =>
             {
-                Execute(connection, transaction, connection.CreateCommand("INSERT INTO bars (symbol_id, time) VALUES ('s', 1)"));
+                Execute(transaction, connection.CreateCommand("INSERT INTO bars (symbol_id, time) VALUES ('s', 1)"));
                 throw new SQLiteStorageException("passed on");
             }));
             Assert.Equal(0L, Query<long>("SELECT COUNT(*) FROM bars"));
@@ -53,11 +53,11 @@ namespace TradingPlatform.BusinessLayer.Tests
             _storage.ExecuteTransaction((connection, transaction) =>
             {
                 connection.SetVersion(transaction, 3);
-                Execute(connection, transaction, connection.CreateTable("symbols", new Dictionary<string, string> { ["name"] = SQLiteType.TEXT }));
-                Execute(connection, transaction, connection.CreateTable("quotes", new Dictionary<string, string> { ["symbol"] = SQLiteType.INT },
+                Execute(transaction, connection.CreateTable("symbols", new Dictionary<string, string> { ["name"] = SQLiteType.TEXT }));
+                Execute(transaction, connection.CreateTable("quotes", new Dictionary<string, string> { ["symbol"] = SQLiteType.INT },
                     new SQLiteForeignKey("symbol", "symbols", "id", deleteAction: SQLiteConstraintAction.CASCADE)));
-                Execute(connection, transaction, connection.AddTableColumn("quotes", "bid", SQLiteType.DOUBLE));
-                Execute(connection, transaction, connection.DropTableColumn("bars", "volume"));
+                Execute(transaction, connection.AddTableColumn("quotes", "bid", SQLiteType.DOUBLE));
+                Execute(transaction, connection.DropTableColumn("bars", "volume"));
             });
 
             Assert.Equal(3, GetVersion());
@@ -66,7 +66,7 @@ namespace TradingPlatform.BusinessLayer.Tests
             Assert.Equal(0L, Query<long>("SELECT COUNT(*) FROM pragma_table_info('bars') WHERE name = 'volume'"));
             Assert.Equal(1L, Query<long>("SELECT COUNT(*) FROM pragma_index_list('bars') WHERE name = 'bars_symbol_time'"));
 
-            _storage.ExecuteTransaction((connection, transaction) => Execute(connection, transaction, connection.DropTableIfExists("quotes")));
+            _storage.ExecuteTransaction((connection, transaction) => Execute(transaction, connection.DropTableIfExists("quotes")));
             Assert.Equal(0L, Query<long>("SELECT COUNT(*) FROM sqlite_master WHERE name = 'quotes'"));
         }
 
@@ -82,9 +82,9 @@ namespace TradingPlatform.BusinessLayer.Tests
         {
             _storage.ExecuteTransaction((connection, transaction) =>
             {
-                Execute(connection, transaction, connection.CreateTable("filler", new Dictionary<string, string> { ["data"] = SQLiteType.TEXT }));
-                Execute(connection, transaction, connection.CreateCommand("WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 200) INSERT INTO filler (data) SELECT hex(randomblob(1000)) FROM n"));
-                Execute(connection, transaction, connection.DropTableIfExists("filler"));
+                Execute(transaction, connection.CreateTable("filler", new Dictionary<string, string> { ["data"] = SQLiteType.TEXT }));
+                Execute(transaction, connection.CreateCommand("WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 200) INSERT INTO filler (data) SELECT hex(randomblob(1000)) FROM n"));
+                Execute(transaction, connection.DropTableIfExists("filler"));
             });
             var freePages = Query<long>("PRAGMA freelist_count");
 
