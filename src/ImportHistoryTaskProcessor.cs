@@ -13,6 +13,7 @@ namespace TradingPlatform.BusinessLayer
         private IHistoryStepper _historyStepper;
         private CancellationTokenSource _historyTaskCancellationToken;
         private bool _needToRecreateStepper;
+        private bool _stepNotProcessed;
 
         public ImportHistoryTaskProcessor(ImportHistoryTask importHistoryTask, IHistoryDataProvider historyDataProvider, IHistoryDataReceiver historyDataReceiver)
         {
@@ -70,14 +71,16 @@ namespace TradingPlatform.BusinessLayer
             {
                 _needToRecreateStepper = false;
                 _historyStepper = _historyDataProvider.GetStepper(_importHistoryTask.HistoryRequestParameters);
+                _stepNotProcessed = false;
             }
 
             Task.Factory.StartNew(() =>
             {
-                // The token is checked before moving, so a paused run leaves the next step to the
-                // run that resumes it.
-                while (!cancellationToken.IsCancellationRequested && _historyStepper.MoveNext())
+                // The token is checked before moving, and a step stays marked until its result is
+                // handled, so a paused run leaves the current or next step to the run that resumes it.
+                while (!cancellationToken.IsCancellationRequested && (_stepNotProcessed || _historyStepper.MoveNext()))
                 {
+                    _stepNotProcessed = true;
                     try
                     {
                         // Checked again after the load, so a cancelled run never saves data or
@@ -94,6 +97,7 @@ namespace TradingPlatform.BusinessLayer
                         // Empty steps skip the receiver but still advance progress.
                         if (history.History.Count > 0)
                             _historyDataReceiver.SaveHistory(history);
+                        _stepNotProcessed = false;
 
                         _importHistoryTask.ProcessedItemsCount += history.History.Count;
                         // ProgressPercent is 0 to 100, while the task takes a fraction: 50 becomes

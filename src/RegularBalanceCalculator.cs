@@ -251,8 +251,10 @@ namespace TradingPlatform.BusinessLayer
             var quantity = CalculateQuantity(total.Value, fillPrice);
 
             // Rounded down to the symbol's lot step. For example, a total of 1000 at a price of
-            // 300 gives 3.333…, which becomes 3.33 with a lot step of 0.01.
-            _quantitySetting.Value = CoreMath.FloorToIncrement(quantity, RequestParameters.Symbol.LotStep);
+            // 300 gives 3.333…, which becomes 3.33 with a lot step of 0.01. Lots are shown in units
+            // again when the quantity is, as GetQuantity reads it.
+            quantity = CoreMath.FloorToIncrement(quantity, RequestParameters.Symbol.LotStep);
+            _quantitySetting.Value = !DisplayQuantityInLots ? quantity * RequestParameters.Symbol.LotSize : quantity;
         }
 
         protected void UpdateTotal(double? quantity)

@@ -81,7 +81,7 @@ namespace TradingPlatform.BusinessLayer
             // The price uses the symbol's formatting if it resolved, otherwise maximum precision,
             // with "Other" as the last fallback. A zero or NaN price prints nothing.
             var price = !double.IsNaN(_message.Price) && (_message.Price != 0) ? symbol?.FormatPrice(_message.Price) ?? _message.Price.FormatPriceWithMaxPrecision() ?? "Other" : string.Empty;
-            return $"{_message.Side}, {_message.OrderTypeId}, {symbolName}, {_message.TotalQuantity}, {price}, {status}";
+            return $"{_message.Side}, {_message.OrderTypeId}, {symbolName}, {_message.TotalQuantity}, {price}{status}";
         }
     }
 }

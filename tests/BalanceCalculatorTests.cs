@@ -78,9 +78,14 @@ namespace TradingPlatform.BusinessLayer.Tests
         public void QuantityInUnitsIsDividedByTheLotSize()
         {
             _quantity.Value = 500d;
-            new Calculator().Populate(Settings, Order(OrderTypeBehavior.Limit, 2, new Symbol { LotSize = 100 }));
+            var order = Order(OrderTypeBehavior.Limit, 2, new Symbol { LotSize = 100 });
+            var calculator = new Calculator();
+            calculator.Populate(Settings, order);
 
             Assert.Equal(10d, _total.Value);
+
+            Change(calculator, _total, 20d, order);
+            Assert.Equal(1000d, _quantity.Value);
         }
 
         [Fact]

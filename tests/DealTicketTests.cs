@@ -38,7 +38,7 @@ namespace TradingPlatform.BusinessLayer.Tests
             var ticket = Ticket(Order(OrderStatus.Filled));
 
             Assert.Equal("Limit filled", ticket.Header);
-            Assert.Equal("Sell, lmt, Euro, 2, 1.23457, , updated, 03/01/2024 12:00:00", ticket.Description);
+            Assert.Equal("Sell, lmt, Euro, 2, 1.23457, updated, 03/01/2024 12:00:00", ticket.Description);
             Assert.Equal(new[]
             {
                 ("Account", "acc"), ("ID", "7"), ("Symbol", "Euro"), ("Quantity", "2.00"), ("Side", "Sell"), ("Order type", "Limit"),
@@ -78,7 +78,7 @@ namespace TradingPlatform.BusinessLayer.Tests
                     ("Order type", "Limit"), ("Time in force", "GTD"), ("Original status", "new"), ("Expiration time", "03/01/2024 14:00:00"),
                     ("Trail offset", "0.00050"), ("Stop loss relatively best price", "1.10000"), ("Take profit", "1.30000"), ("Comment", "note")
                 }, ticket.Lines);
-                Assert.Equal("Sell, lmt, Euro, 2, , ", ticket.Description);
+                Assert.Equal("Sell, lmt, Euro, 2, ", ticket.Description);
             }
             finally
             {
@@ -126,7 +126,7 @@ namespace TradingPlatform.BusinessLayer.Tests
 
             Assert.Equal("Partially filled lmt order", ticket.Header);
             Assert.StartsWith("Sell, lmt, EURUSD, ", ticket.Description);
-            Assert.Contains(", 1.23456789, , updated", ticket.Description);
+            Assert.Contains(", 1.23456789, updated", ticket.Description);
             var lines = ticket.Lines.ToDictionary(l => l.Name, l => l.Text);
             Assert.Equal("EURUSD", lines["Symbol"]);
             Assert.Equal("2.5", lines["Quantity"]);

@@ -21,6 +21,7 @@ namespace TradingPlatform.BusinessLayer.Tests
             var set = new HashSet<IList<SettingItem>>(lists) { new List<SettingItem> { Item("a", 1d), Item("b", "x") } };
             Assert.Contains(new List<SettingItem> { Item("a", 1d), Item("b", "x") }, set);
             Assert.DoesNotContain(new List<SettingItem> { Item("b", "x"), Item("a", 1d) }, set);
+            Assert.Equal(lists.GetHashCode(new List<SettingItem> { null, Item("a", 1d) }), lists.GetHashCode(new List<SettingItem> { null, Item("a", 1d) }));
             Assert.False(lists.Equals(new List<SettingItem> { Item("a", 1d) }, new[] { Item("a", 1d) }));
 
             var holders = new SlTpHoldersEqualityComparer();

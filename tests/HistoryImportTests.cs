@@ -26,11 +26,32 @@ namespace TradingPlatform.BusinessLayer.Tests
             }
         }
 
-        private static (ImportHistoryTask, Receiver, ImportHistoryTaskProcessor) Import(string folder = null)
+        /// <summary>
+        /// The storage's provider, with a hook that runs once after a load.
+        /// </summary>
+        private class Provider : IHistoryDataProvider
+        {
+            public HistoryDataDBProvider Storage;
+            public Action OnLoad;
+
+            public HistoryHolder GetHistory(HistoryRequestParameters historyRequestParameters, IHistoryStepper historyStepper)
+            {
+                var history = Storage.GetHistory(historyRequestParameters, historyStepper);
+                var onLoad = OnLoad;
+                OnLoad = null;
+                onLoad?.Invoke();
+                return history;
+            }
+
+            public IHistoryStepper GetStepper(HistoryRequestParameters historyRequestParameters) => Storage.GetStepper(historyRequestParameters);
+        }
+
+        private static (ImportHistoryTask, Receiver, ImportHistoryTaskProcessor, Provider) Import(string folder = null)
         {
             var task = new ImportHistoryTask(new HistoryRequestParameters { Symbol = Symbol, FromTime = Day1, ToTime = Day1.AddDays(2) });
             var receiver = new Receiver();
-            return (task, receiver, new ImportHistoryTaskProcessor(task, new HistoryDataDBProvider { PathToDataBase = folder ?? Folder }, receiver));
+            var provider = new Provider { Storage = new HistoryDataDBProvider { PathToDataBase = folder ?? Folder } };
+            return (task, receiver, new ImportHistoryTaskProcessor(task, provider, receiver), provider);
         }
 
         private static void WaitFor(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, TimeSpan.FromSeconds(20)));
@@ -38,7 +59,7 @@ namespace TradingPlatform.BusinessLayer.Tests
         [Fact]
         public void ImportHandsEveryStoredBarToTheReceiver()
         {
-            var (task, receiver, processor) = Import();
+            var (task, receiver, processor, _) = Import();
             using (processor)
             {
                 task.Start();
@@ -53,21 +74,25 @@ namespace TradingPlatform.BusinessLayer.Tests
         }
 
         /// <summary>
-        /// Interrupts the import when it saves its first step, starts it again and gives the start of each step saved.
+        /// Interrupts the import when it saves its first step, or when it has loaded it, starts it again and gives the
+        /// start of each step saved.
         /// </summary>
-        private static (IEnumerable<DateTime>, ImportHistoryTask) InterruptAndStartAgain(Action<ImportHistoryTask> interrupt, HistoryTaskStateEnum interrupted)
+        private static (IEnumerable<DateTime>, ImportHistoryTask) InterruptAndStartAgain(Action<ImportHistoryTask> interrupt, HistoryTaskStateEnum interrupted, bool whileLoading = false)
         {
-            var (task, receiver, processor) = Import();
-            receiver.OnSave = () =>
-            {
-                receiver.OnSave = null;
-                interrupt(task);
-            };
+            var (task, receiver, processor, provider) = Import();
+            if (whileLoading)
+                provider.OnLoad = () => interrupt(task);
+            else
+                receiver.OnSave = () =>
+                {
+                    receiver.OnSave = null;
+                    interrupt(task);
+                };
             using (processor)
             {
                 task.Start();
-                WaitFor(() => task.State == interrupted && task.ProcessedPercent > 0);
-                Assert.Single(receiver.Holders);
+                WaitFor(() => task.State == interrupted && (whileLoading || task.ProcessedPercent > 0));
+                Assert.Equal(whileLoading ? 0 : 1, receiver.Holders.Count);
 
                 task.Start();
                 WaitFor(() => task.State == HistoryTaskStateEnum.Completed);
@@ -80,6 +105,10 @@ namespace TradingPlatform.BusinessLayer.Tests
         {
             var (steps, task) = InterruptAndStartAgain(t => t.Pause(), HistoryTaskStateEnum.Paused);
 
+            Assert.Equal(new[] { Day1, Day1.AddDays(1) }, steps);
+            Assert.Equal(48, task.ProcessedItemsCount);
+
+            (steps, task) = InterruptAndStartAgain(t => t.Pause(), HistoryTaskStateEnum.Paused, whileLoading: true);
             Assert.Equal(new[] { Day1, Day1.AddDays(1) }, steps);
             Assert.Equal(48, task.ProcessedItemsCount);
         }
@@ -95,7 +124,7 @@ namespace TradingPlatform.BusinessLayer.Tests
         [Fact]
         public void ImportWithoutAFolderIsLoggedAndStopped()
         {
-            var (task, receiver, processor) = Import(folder: string.Empty);
+            var (task, receiver, processor, _) = Import(folder: string.Empty);
             var errors = Helpers.CaptureErrors(() =>
             {
                 using (processor)

@@ -56,13 +56,11 @@ namespace TradingPlatform.BusinessLayer.Tests
         }
 
         [Fact]
-        public void NoSessionsContainerGivesNoStepsAndIsLogged()
+        public void NoSessionsContainerGivesUnshiftedSteps()
         {
-            List<Interval<DateTime>> steps = null;
-            var errors = Helpers.CaptureErrors(() => steps = HistoryStepsCalculator.GetSteps(Date(3, 1), Date(3, 2), BasePeriod.Day, 1, null, Utc));
+            var steps = HistoryStepsCalculator.GetSteps(Date(3, 1, 10), Date(3, 2, 10), BasePeriod.Day, 1, null, Utc);
 
-            Assert.Empty(steps);
-            Assert.Contains("NullReferenceException", errors);
+            Assert.Equal(Days((Date(3, 1), Date(3, 2)), (Date(3, 2), Date(3, 3))), steps);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace TradingPlatform.BusinessLayer.Utils
             var result = new List<Interval<DateTime>>();
             try
             {
-                var sessionOffset = sessionsContainer.GetSessionOffset(timezone, basePeriod == BasePeriod.Week);
+                var sessionOffset = sessionsContainer?.GetSessionOffset(timezone, basePeriod == BasePeriod.Week) ?? 0;
                 var maxStepSize = Period.TicksInBasePeriod(basePeriod) * multiplier;
                 var startTime = from.Ticks / maxStepSize * maxStepSize + sessionOffset;
                 var endTime = (to.Ticks / maxStepSize + 1) * maxStepSize + sessionOffset;

@@ -32,7 +32,7 @@ namespace TradingPlatform.BusinessLayer.Utils.EqualityComparers
             var hashCode = list.Count.GetHashCode();
 
             foreach (var item in list)
-                hashCode = (hashCode * 397) ^ _itemComparer.GetHashCode(item);
+                hashCode = (hashCode * 397) ^ (item == null ? 0 : _itemComparer.GetHashCode(item));
 
             return hashCode;
         }
