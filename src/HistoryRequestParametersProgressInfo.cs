@@ -13,21 +13,15 @@ namespace TradingPlatform.BusinessLayer
         /// <value>
         /// The progress value.
         /// </value>
-        private float _progressValue;
-        public float ProgressValue 
-        { 
-              get { return _progressValue; }
-              private set { _progressValue = value; }
-        } 
-          
+        public float ProgressValue { get; private set; }
 
-       /// <summary>
-       /// Reports a progress update.
-       /// </summary>
-       /// <param name="value">The value of the updated progress.</param>
-       public void Report(float value)
-       {
-           this.ProgressValue = value;
-       }
+        /// <summary>
+        /// Reports a progress update.
+        /// </summary>
+        /// <param name="value">The value of the updated progress.</param>
+        public void Report(float value)
+        {
+            ProgressValue = value;
+        }
     }
 }
