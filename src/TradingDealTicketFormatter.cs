@@ -29,9 +29,9 @@ namespace TradingPlatform.BusinessLayer
 
     public class TradingDealTicketFormatter : IDealTicketFormatter
     {
-        private readonly TradingPlatform.BusinessLayer.Integration.MessageOpenOrder _message;
+        private readonly MessageOpenOrder _message;
 
-        public TradingDealTicketFormatter(TradingPlatform.BusinessLayer.Integration.MessageOpenOrder message)
+        public TradingDealTicketFormatter(MessageOpenOrder message)
         {
             _message = message;
         }
