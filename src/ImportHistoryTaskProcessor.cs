@@ -11,7 +11,7 @@ namespace TradingPlatform.BusinessLayer
 
         private readonly ImportHistoryTask _importHistoryTask;
         private IHistoryStepper _historyStepper;
-        private CancellationTokenSource _historyTaskCancellationToken;
+        private CancellationTokenSource _historyTaskCancellationTokenSource;
         private bool _needToRecreateStepper;
         private bool _stepNotProcessed;
 
@@ -45,10 +45,10 @@ namespace TradingPlatform.BusinessLayer
                 case HistoryTaskStateEnum.Paused:
                     // Pause cancels the running loop but keeps the stepper, so the next activation
                     // continues with it instead of starting over.
-                    _historyTaskCancellationToken.Cancel();
+                    _historyTaskCancellationTokenSource.Cancel();
                     break;
                 case HistoryTaskStateEnum.Stopped:
-                    _historyTaskCancellationToken.Cancel();
+                    _historyTaskCancellationTokenSource.Cancel();
                     // Stop also forces a fresh stepper, so the next activation starts again from
                     // the request's range.
                     _needToRecreateStepper = true;
@@ -62,8 +62,8 @@ namespace TradingPlatform.BusinessLayer
         {
             // Each activation gets its own token source, so cancelling one run never cancels a
             // later one.
-            _historyTaskCancellationToken = new CancellationTokenSource();
-            var cancellationToken = _historyTaskCancellationToken.Token;
+            _historyTaskCancellationTokenSource = new CancellationTokenSource();
+            var cancellationToken = _historyTaskCancellationTokenSource.Token;
 
             _importHistoryTask.HistoryRequestParameters.CancellationToken = cancellationToken;
 
