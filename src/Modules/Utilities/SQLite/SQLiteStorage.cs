@@ -27,11 +27,10 @@ public abstract class SQLiteStorage
 
 	public void ExecuteTransaction(Action<SQLiteConnection, SQLiteTransaction>? action)
 	{
-		var con = new SQLiteConnection(connectionString)
+		using var con = new SQLiteConnection(connectionString)
 		{
 			BusyTimeout = 5000
 		};
-		using var _ = con;
 		try
 		{
 			con.Open();
@@ -67,11 +66,10 @@ public abstract class SQLiteStorage
 
 	public void Vacuum()
 	{
-		var con = new SQLiteConnection(connectionString)
+		using var con = new SQLiteConnection(connectionString)
 		{
 			BusyTimeout = 5000
 		};
-		using var _ = con;
 		try
 		{
 			con.Open();
